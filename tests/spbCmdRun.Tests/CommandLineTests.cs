@@ -43,5 +43,88 @@ namespace spbCmdRun.Tests
                 Assert.DoesNotContain("An error occured", output);
             }
         }
+
+        [Fact]
+        public void NoArgumentsStartsSafePstBackupWithNone()
+        {
+            Assert.Contains("SafePSTBackup received 0 argument(s):", Run(""));
+        }
+
+        [Fact]
+        public void StartIsForwardedWithOnFinish()
+        {
+            var output = Run("start /onfinish=shutdown");
+
+            Assert.Contains("Accepted command line arguments: start /onfinish=shutdown", output);
+            Assert.Contains("SafePSTBackup received 2 argument(s): [start] [/onfinish=shutdown]", output);
+        }
+
+        [Fact]
+        public void PlainCommandIsForwardedAndEndsTheParsing()
+        {
+            var output = Run("Unload stop");
+
+            Assert.Contains("Accepted command line arguments: Unload" + Environment.NewLine, output);
+            Assert.Contains("SafePSTBackup received 1 argument(s): [Unload]", output);
+        }
+
+        [Fact]
+        public void MergeConfigIsForwardedOnlyWhenTheFileExists()
+        {
+            var configFile = Path.GetTempFileName();
+            try
+            {
+                Assert.Contains($"SafePSTBackup received 1 argument(s): [mergeconfig{configFile}]",
+                    Run($"\"mergeconfig/{configFile}\""));
+            }
+            finally
+            {
+                File.Delete(configFile);
+            }
+
+            var output = Run($"\"mergeconfig/{configFile}\"");
+            Assert.Contains("Unable to locate config file. Make sure file path is correct and file is accessible. File path: " + configFile, output);
+            Assert.DoesNotContain("[mergeconfig", output);
+        }
+
+        [Fact]
+        public void EncryptIsForwardedOrReportsEmptyText()
+        {
+            Assert.Contains("SafePSTBackup received 1 argument(s): [encryptmy secret]", Run("\"encrypt/my secret\""));
+
+            var output = Run("encrypt/");
+            Assert.Contains("parameter is null or empty.", output);
+            Assert.DoesNotContain("[encrypt", output);
+        }
+
+        [Fact]
+        public void UnrecognizedArgumentIsReportedAndPassedOnAsItIs()
+        {
+            var output = Run("/silent stop");
+
+            Assert.Contains("Unrecognized command line arguments: /silent stop", output);
+            Assert.Contains("SafePSTBackup received 2 argument(s): [/silent] [stop]", output);
+        }
+
+        [Fact]
+        public void MissingSafePstBackupPrintsAnErrorLine()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var lonelyExe = Path.Combine(folder, "spbCmdRun.exe");
+                File.Copy(CmdRunExe, lonelyExe);
+
+                var output = Run(lonelyExe, "start", out var exitCode);
+
+                Assert.Contains("An error occured while trying to start Safe PST Backup", output);
+                Assert.Equal(0, exitCode);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
