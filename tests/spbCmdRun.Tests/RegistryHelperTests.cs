@@ -31,6 +31,7 @@ namespace spbCmdRun.Tests
 
                 object none = null;
                 Assert.False(RegistryHelper.ReadRegistryValue(key, TestKey + @"\Missing", "BackupFolder", ref none));
+                Assert.False(RegistryHelper.WriteRegistryValue(key, TestKey + @"\Missing", "BackupFolder", ref written));
             }
             finally
             {

@@ -60,7 +60,7 @@ namespace spbCmdRun
                 if (rk != null)
                     rk.Close();
 
-                return true;
+                return rk != null;
             }
             catch (Exception)
             {
