@@ -48,7 +48,7 @@ namespace spbCmdRun
                     var showedHelp = false;
                     var helpCommands = new List<string>
                         {
-                            $"{HELP}",
+                            HELP,
                             $"/{HELP}",
                             $"-{HELP}",
                             "?",
@@ -128,7 +128,7 @@ namespace spbCmdRun
                         }
                         else if (helpCommands.Contains(arg))
                         {
-                            Console.WriteLine($"{CommandLine.HelpText}");
+                            Console.WriteLine(CommandLine.HelpText);
                             showedHelp = true;
                             break;
                         }
