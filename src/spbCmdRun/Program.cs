@@ -66,7 +66,7 @@ namespace spbCmdRun
 
                             startWithStart = true;
                         }
-                        else if (arg.Contains("/onfinish") && startWithStart == true)
+                        else if (arg.Contains("/onfinish") && startWithStart)
                         {
                             var value = arg.Substring(arg.IndexOf("=") + 1).Trim();
 
@@ -158,7 +158,7 @@ namespace spbCmdRun
                         {
                             if (acceptedCommands.Count > 0)
                             {
-                                var newCommandLineArgs = string.Join(" ", acceptedCommands.ToArray());
+                                var newCommandLineArgs = string.Join(" ", acceptedCommands);
                                 Console.WriteLine($"{CommandLine.AcceptedCommandLineArgument} " + newCommandLineArgs);
 
                                 try
